@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 namespace AlvaTro.Windows.Core;
 
-using Runtime.Internal;
 
 /// <summary>
 /// Generic version of a data item used by serial charts

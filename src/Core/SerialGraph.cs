@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 namespace AlvaTro.Windows.Core;
 
-using Runtime.Internal;
 
 /// <summary>
 /// Defines the loaction of the value axis used for the graph.

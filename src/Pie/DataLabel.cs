@@ -6,6 +6,7 @@ using System.Windows.Data;
 
 namespace AlvaTro.Windows.Pie
 {
+    using Line = System.Windows.Shapes.Line;
     /// <summary>
     /// The DataLabel provides the means to present additional information in the chart, by applying static values or values bound to source data properties.
     /// </summary>
