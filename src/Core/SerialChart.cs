@@ -227,8 +227,10 @@ public class SerialChart : DeveloperPropertiesChart
 			}
 			graph.SetVisibleDataItems();
 		}
-		LeftValueAxis.Graphs = Graphs.Where(g => g.ValueAxis == GraphValueAxes.Left).ToList();
-		RightValueAxis.Graphs = Graphs.Where(g => g.ValueAxis == GraphValueAxes.Right).ToList();
+		foreach(ValueAxis axis in new ValueAxis[] { LeftValueAxis, RightValueAxis })
+		{
+			axis.Graphs = Graphs.Where(g => GetValueAxis(g.ValueAxis) == axis).ToList();
+		}
 		CategoryAxis.SeriesItems = VisibleSeries.ToList();
 		SetLegendItems(Graphs.Where(g => g.IsVisibleInLegend));
 		InvalidateVisual();
@@ -286,12 +288,17 @@ public class SerialChart : DeveloperPropertiesChart
 		drawingContext.PushClip(new RectangleGeometry(plot));
 		foreach(Guide guide in Guides)
 		{
-			ValueAxis axis = guide.ValueAxis == GraphValueAxes.Left ? LeftValueAxis : RightValueAxis;
+			ValueAxis axis = GetValueAxis(guide.ValueAxis);
 			double top = axis.GetCoordinateByValue(guide.MinValue);
 			double bottom = axis.GetCoordinateByValue(guide.MaxValue);
 			drawingContext.DrawRectangle(guide.Brush, null, new Rect(plot.Left, plot.Top + Math.Min(top, bottom), plot.Width, Math.Abs(bottom - top)));
 		}
 		drawingContext.Pop();
+	}
+
+	private ValueAxis GetValueAxis(GraphValueAxes location)
+	{
+		return location == GraphValueAxes.Left ? LeftValueAxis : RightValueAxis;
 	}
 
 	/// <summary>
@@ -300,7 +307,7 @@ public class SerialChart : DeveloperPropertiesChart
 	/// </summary>
 	internal Point GetDataPointPosition(SerialGraph graph, int index)
 	{
-		ValueAxis axis = graph.ValueAxis == GraphValueAxes.Left ? LeftValueAxis : RightValueAxis;
+		ValueAxis axis = GetValueAxis(graph.ValueAxis);
 		double value = graph.VisibleDataItems[index].Value;
 		if(axis.AxisType != ValueAxisTypes.Line)
 		{

@@ -61,9 +61,9 @@ namespace AlvaTro.Windows.Pie
             return new Point(_radius + distance * Math.Sin(radian), _radius - distance * Math.Cos(radian) * _flatten + offsetY);
         }
 
-        private ArcSegment Arc(double angle, double distance, double sweep, SweepDirection direction)
+        private ArcSegment Arc(double angle, double distance, double offsetY, double sweep, SweepDirection direction)
         {
-            return new ArcSegment(At(angle, distance, 0), new Size(distance, distance * _flatten), 0, sweep > 180, direction, true);
+            return new ArcSegment(At(angle, distance, offsetY), new Size(distance, distance * _flatten), 0, sweep > 180, direction, true);
         }
 
         protected override void OnRender(DrawingContext drawingContext)
@@ -72,17 +72,15 @@ namespace AlvaTro.Windows.Pie
 
             // The side wall shows below the front half of the rim, from three to nine o'clock.
             double wallStart = Math.Max(_isFullCircle ? 0 : _startAngle, 90);
-            double wallEnd = Math.Min(_isFullCircle ? 360 : endAngle, 270);
+            double wallEnd = Math.Min(endAngle, 270);
             if (_depth > 0 && wallStart < wallEnd)
             {
                 PathFigure wall = new PathFigure();
                 wall.IsClosed = true;
                 wall.StartPoint = At(wallStart, _radius, 0);
-                wall.Segments.Add(Arc(wallEnd, _radius, wallEnd - wallStart, SweepDirection.Clockwise));
+                wall.Segments.Add(Arc(wallEnd, _radius, 0, wallEnd - wallStart, SweepDirection.Clockwise));
                 wall.Segments.Add(new LineSegment(At(wallEnd, _radius, _depth), true));
-                ArcSegment back = Arc(wallStart, _radius, wallEnd - wallStart, SweepDirection.Counterclockwise);
-                back.Point = At(wallStart, _radius, _depth);
-                wall.Segments.Add(back);
+                wall.Segments.Add(Arc(wallStart, _radius, _depth, wallEnd - wallStart, SweepDirection.Counterclockwise));
                 drawingContext.DrawGeometry(_shadedFill, _outlinePen, new PathGeometry(new PathFigure[] { wall }));
             }
 
@@ -105,11 +103,11 @@ namespace AlvaTro.Windows.Pie
                 wedge.IsClosed = true;
                 wedge.StartPoint = At(_startAngle, _innerRadius, 0);
                 wedge.Segments.Add(new LineSegment(At(_startAngle, _radius, 0), true));
-                wedge.Segments.Add(Arc(endAngle, _radius, _sweepAngle, SweepDirection.Clockwise));
+                wedge.Segments.Add(Arc(endAngle, _radius, 0, _sweepAngle, SweepDirection.Clockwise));
                 wedge.Segments.Add(new LineSegment(At(endAngle, _innerRadius, 0), true));
                 if (_innerRadius > 0)
                 {
-                    wedge.Segments.Add(Arc(_startAngle, _innerRadius, _sweepAngle, SweepDirection.Counterclockwise));
+                    wedge.Segments.Add(Arc(_startAngle, _innerRadius, 0, _sweepAngle, SweepDirection.Counterclockwise));
                 }
                 face = new PathGeometry(new PathFigure[] { wedge });
             }
