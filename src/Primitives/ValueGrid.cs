@@ -28,7 +28,7 @@ namespace AlvaTro.Windows.Primitives {
 
 			if (this.Axis != null && this.Axis.IsLogarithmic) {
                 // Decades covered, as log10(max) - log10(min): 1 to 100000 gives 5.
-                double logdiff = Math.Log(this.Axis.CalculatedMaximum) * Math.Log10(Math.E) - Math.Log(this.Axis.MinReal) * Math.Log10(Math.E);
+                double logdiff = Math.Log10(this.Axis.CalculatedMaximum) - Math.Log10(this.Axis.MinReal);
 
                 // Decade lines are used only when more than two decades are covered; otherwise the
                 // linear steps stay.
@@ -36,12 +36,15 @@ namespace AlvaTro.Windows.Primitives {
                     is_log = true;
                     count = (int)logdiff;
                     // Loop starts at the decade of the lowest real value; 0.01 gives -2.
-                    start_coord = (int)(Math.Log(this.Axis.MinReal) * Math.Log10(Math.E));
+                    start_coord = (int)Math.Log10(this.Axis.MinReal);
 
                     // Thins lines to about CountHint: 12 decades with a hint of 5 jump 3 at a
                     // time.
                     if (count > this.CountHint)
                         jump = (int)Math.Ceiling((double)count / (double)this.CountHint);
+
+                    // The loop then runs up to the top decade of the axis.
+                    count = (int)Math.Floor(Math.Log10(this.Axis.CalculatedMaximum));
                 }
 			}
 
