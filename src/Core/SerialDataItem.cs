@@ -64,8 +64,9 @@ public abstract class SerialDataItem : DataItem
 	{
 		get
 		{
-			// Graph must be set and its Chart must be a SerialChart here; for an item not attached
-			// to a graph this line throws rather than returning an empty string.
+			// An item not attached to a graph of a SerialChart has no series text.
+			if(Graph == null || !(Graph.Chart is SerialChart))
+				return String.Empty;
 			SeriesItem si = (Graph.Chart as SerialChart).GetSeriesItemById(SeriesID);
 			if(si != null)
 				return si.Text;

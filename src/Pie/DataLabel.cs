@@ -55,13 +55,13 @@ namespace AlvaTro.Windows.Pie
             {
                 _slice = value;
                 // A binding on the slice's LabelText takes precedence: it is copied onto the text
-                // block with the slice as data context, so the label follows later changes to the
-                // bound value. Without a binding the text is fixed at the time the slice is
-                // assigned.
+                // block with the slice's data object as data context, so the label follows later
+                // changes to the bound value. Without a binding the text is fixed at the time the
+                // slice is assigned.
                 var b = BindingOperations.GetBindingBase(_slice, Slice.LabelTextProperty);
                 if (b != null)
                 {
-		            _textBlock.DataContext 	= _slice;
+		            _textBlock.DataContext 	= _slice.DataContext;
 		            _textBlock.SetBinding(TextBlock.TextProperty, b);
                 }
                 else
@@ -204,12 +204,12 @@ namespace AlvaTro.Windows.Pie
             if (Slice.LabelLine.EndPoint.Y < Slice.LabelLine.StartPoint.Y)
             {
                 this.SetValue(
-                    Canvas.TopProperty, Slice.TranslatePoint(Slice.LabelLine.StartPoint, Slice.Chart.ChartCanvas).Y);
+                    Canvas.TopProperty, Slice.TranslatePoint(Slice.LabelLine.StartPoint, Slice.Chart.ChartCanvas).Y - _textBlock.DesiredSize.Height);
             }
             else
             {
                 this.SetValue(
-                   Canvas.TopProperty, Slice.TranslatePoint(Slice.LabelLine.StartPoint, Slice.Chart.ChartCanvas).Y - _textBlock.DesiredSize.Height);
+                   Canvas.TopProperty, Slice.TranslatePoint(Slice.LabelLine.StartPoint, Slice.Chart.ChartCanvas).Y);
             }
             // Children are measured explicitly so the text block and lines get a desired size and
             // can take part in hit testing.
