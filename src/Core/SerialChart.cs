@@ -250,7 +250,7 @@ public class SerialChart : DeveloperPropertiesChart
 		LeftValueAxis.SetMinMax(null, ValueGrid.CountHint);
 		RightValueAxis.SetMinMax(null, ValueGrid.CountHint);
 		ValueGrid.Axis = LeftValueAxis.Graphs.Count == 0 && RightValueAxis.Graphs.Count > 0 ? RightValueAxis : LeftValueAxis;
-		ValueGrid.CalculatedCount = (int)Math.Floor((ValueGrid.Axis.CalculatedMaximum - ValueGrid.Axis.CalculatedMinimum) / ValueGrid.Axis.Step + 1e-9);
+		ValueGrid.CalculatedCount = ValueGrid.Axis.StepCount;
 
 		// A column chart puts each item in the middle of its band; a line chart spreads the items from edge to edge.
 		int count = VisibleSeries.Count;

@@ -123,6 +123,13 @@ namespace AlvaTro.Windows.Primitives {
 		public double Step { get; private set; }
 
 		/// <summary>
+		/// The number of whole steps from <see cref="CalculatedMinimum" /> to <see cref="CalculatedMaximum" />.
+		/// </summary>
+		internal int StepCount {
+			get { return (int)Math.Floor((CalculatedMaximum - CalculatedMinimum) / Step + 1e-9); }
+		}
+
+		/// <summary>
 		/// The lowest value above zero the axis shows: <see cref="CalculatedMinimum" /> where above zero, else the smallest
 		/// positive value of its graphs.
 		/// </summary>
@@ -202,7 +209,7 @@ namespace AlvaTro.Windows.Primitives {
 				for (int i = (int)Math.Ceiling(low); i <= high; i++)
 					values.Add(Math.Pow(10, i));
 			} else {
-				int count = (int)Math.Floor((CalculatedMaximum - CalculatedMinimum) / Step + 1e-9);
+				int count = StepCount;
 				for (int i = 0; i <= count; i++)
 					values.Add(CalculatedMinimum + i * Step);
 			}
