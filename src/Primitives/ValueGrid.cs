@@ -115,9 +115,9 @@ namespace AlvaTro.Windows.Primitives {
                     ));
                 }
 
-                // Every second band is filled; odd indices, negative ones too, stay transparent,
-                // and a null AlternateBackground means no fill.
-                drawingContext.DrawGeometry (i % 2 != 0 ? Brushes.Transparent : this.AlternateBackground ?? Brushes.Transparent, pen, geo);
+                // Every second band is filled, counted in drawn lines from the first, so thinned
+                // log decades alternate too; a null AlternateBackground means no fill.
+                drawingContext.DrawGeometry ((i - start_coord) / jump % 2 != 0 ? Brushes.Transparent : this.AlternateBackground ?? Brushes.Transparent, pen, geo);
 
                 // With depth, a second figure joins the untranslated line to its XOffset/YOffset
                 // copy, drawing the receding side face.
@@ -159,7 +159,7 @@ namespace AlvaTro.Windows.Primitives {
                     }
                     
                     // Null brush draws just the outline for odd bands.
-                    drawingContext.DrawGeometry (i % 2 != 0 ? null : this.AlternateBackground, pen, geo);
+                    drawingContext.DrawGeometry ((i - start_coord) / jump % 2 != 0 ? null : this.AlternateBackground, pen, geo);
                 }
             }
         }
