@@ -82,13 +82,13 @@ namespace AlvaTro.Windows.Primitives {
                 geo.Figures.Add (fig);
 
                 fig.StartPoint = new Point (
-                    ((int)this.Orientation == 0 ? 0 : prev) + this.XOffset,
+                    (this.Orientation == Orientation.Horizontal ? 0 : prev) + this.XOffset,
                     (this.Orientation == Orientation.Vertical ? 0 : prev) + this.YOffset
                 );
 
 				fig.Segments.Add (new LineSegment (
                     new Point (
-                        (int)this.Orientation == 0 ? this.Width + this.XOffset : fig.StartPoint.X,
+                        this.Orientation == Orientation.Horizontal ? this.Width + this.XOffset : fig.StartPoint.X,
                         this.Orientation == Orientation.Vertical ? this.Height + this.YOffset : fig.StartPoint.Y
                     ),
                     true
@@ -100,7 +100,7 @@ namespace AlvaTro.Windows.Primitives {
                     // pen.
                     fig.Segments.Add (new LineSegment (
                         new Point (
-                            (int)this.Orientation == 0 ? this.Width + this.XOffset : real_prev + this.XOffset,
+                            this.Orientation == Orientation.Horizontal ? this.Width + this.XOffset : real_prev + this.XOffset,
                             (this.Orientation == Orientation.Vertical ? this.Height : real_prev) + this.YOffset
                         ),
                         false
@@ -108,7 +108,7 @@ namespace AlvaTro.Windows.Primitives {
 
                     fig.Segments.Add (new LineSegment (
                         new Point (
-                            (int)this.Orientation == 0 ? 0 + this.XOffset : real_prev + this.XOffset,
+                            this.Orientation == Orientation.Horizontal ? 0 + this.XOffset : real_prev + this.XOffset,
                             (this.Orientation == Orientation.Vertical ? 0 : real_prev) + this.YOffset
 						),
                         false
@@ -128,13 +128,13 @@ namespace AlvaTro.Windows.Primitives {
                     geo.Figures.Add (fig);
 
                     fig.StartPoint = new Point (
-                        ((int)this.Orientation == 0 ? 0 : prev),
+                        (this.Orientation == Orientation.Horizontal ? 0 : prev),
                         this.Orientation == Orientation.Vertical ? this.Height : prev
                     );
 
                     fig.Segments.Add (new LineSegment (
                         new Point (
-                            ((int)this.Orientation == 0 ? 0 : fig.StartPoint.X) + this.XOffset,
+                            (this.Orientation == Orientation.Horizontal ? 0 : fig.StartPoint.X) + this.XOffset,
                             (this.Orientation == Orientation.Vertical ? this.Height : fig.StartPoint.Y) + this.YOffset
                         ),
                         true
@@ -143,7 +143,7 @@ namespace AlvaTro.Windows.Primitives {
                     if (i > start_coord) {
                         fig.Segments.Add (new LineSegment (
                             new Point (
-                                (int)this.Orientation == 0 ? 0 + this.XOffset : real_prev + this.XOffset,
+                                this.Orientation == Orientation.Horizontal ? 0 + this.XOffset : real_prev + this.XOffset,
                                 (this.Orientation == Orientation.Vertical ? this.Height : real_prev) + this.YOffset
                             ),
                             false
@@ -151,7 +151,7 @@ namespace AlvaTro.Windows.Primitives {
 
                         fig.Segments.Add (new LineSegment (
                             new Point (
-                                (int)this.Orientation == 0 ? 0 : real_prev,
+                                this.Orientation == Orientation.Horizontal ? 0 : real_prev,
                                 this.Orientation == Orientation.Vertical ? this.Height : real_prev
                             ),
                             false
