@@ -24,7 +24,7 @@ public abstract class SerialDataItem : DataItem
 	{
 		get
 		{
-			return (object)GetValue(SeriesIDProperty);
+			return GetValue(SeriesIDProperty);
 		}
 		set
 		{

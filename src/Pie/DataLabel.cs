@@ -165,14 +165,14 @@ namespace AlvaTro.Windows.Pie
                 // is why arrangement is repeated on Loaded and in ArrangeOverride.
                 if (Slice.LabelLine.EndPoint.X < Slice.LabelLine.StartPoint.X)
                 {
-                    _textBlock.SetValue(Canvas.LeftProperty, (double)labelHandleLine.X2 - 5 - _textBlock.ActualWidth);
+                    _textBlock.SetValue(Canvas.LeftProperty, labelHandleLine.X2 - 5 - _textBlock.ActualWidth);
                 }
                 else
                 {
-                    _textBlock.SetValue(Canvas.LeftProperty, (double)labelHandleLine.X2 + 5);
+                    _textBlock.SetValue(Canvas.LeftProperty, labelHandleLine.X2 + 5);
                 }
                 // Centers the text vertically on the handle line.
-                _textBlock.SetValue(Canvas.TopProperty, (double)labelHandleLine.Y2 - _textBlock.ActualHeight / 2);
+                _textBlock.SetValue(Canvas.TopProperty, labelHandleLine.Y2 - _textBlock.ActualHeight / 2);
             }
         }
 

@@ -22,7 +22,7 @@ namespace AlvaTro.Windows.Primitives {
                 // Spacing between regular lines, as a whole number of category widths. With
                 // StepWidth 10, 11 items and CalculatedCount 5, it is 10 * floor(10 / 5) = 20. The
                 // check above keeps CalculatedCount from being zero here.
-                double partSize = Axis.StepWidth * Math.Floor((double)(Axis.SeriesItems.Count - 1) / (double)CalculatedCount);
+                double partSize = Axis.StepWidth * Math.Floor((double)(Axis.SeriesItems.Count - 1) / CalculatedCount);
                 Pen pen = new Pen();
                 pen.Brush = Stroke;
                 pen.Thickness = StrokeThickness;
@@ -70,7 +70,7 @@ namespace AlvaTro.Windows.Primitives {
                 double stepLength = Orientation == System.Windows.Controls.Orientation.Vertical ? (Width - Axis.StepOffset * 2) / (Axis.SeriesItems.Count - 1) : (Height - Axis.StepOffset * 2) / (Axis.SeriesItems.Count - 1);
 
                 for (int a = 0; a < Axis.SeriesItems.Count; a++) {
-                    double step = (double)(CalculatedCount) / (double)(Axis.SeriesItems.Count - 1) * a;
+                    double step = (double)CalculatedCount / (Axis.SeriesItems.Count - 1) * a;
 
                     // Only always-on items that fall between regular lines get an extra line. With
                     // 11 items and CalculatedCount 5, item 2 gives step 1.0 and already has a

@@ -41,7 +41,7 @@ namespace AlvaTro.Windows.Primitives {
                     // Thins lines to about CountHint: 12 decades with a hint of 5 jump 3 at a
                     // time.
                     if (count > this.CountHint)
-                        jump = (int)Math.Ceiling((double)count / (double)this.CountHint);
+                        jump = (int)Math.Ceiling((double)count / this.CountHint);
 
                     // The loop then runs up to the top decade of the axis.
                     count = (int)Math.Floor(Math.Log10(this.Axis.CalculatedMaximum));
