@@ -113,18 +113,18 @@ public abstract class SerialGraph : DataItem
 	{
 		// IsEnabled has no metadata of its own here, so the override only adds a callback that
 		// repaints the chart when a series is enabled or disabled.
-		FrameworkPropertyMetadata isEnabledPropertyMetada = new FrameworkPropertyMetadata(IsEnabledProperty_Changed);
+		FrameworkPropertyMetadata isEnabledPropertyMetadata = new FrameworkPropertyMetadata(IsEnabledProperty_Changed);
 
-		UIElement.IsEnabledProperty.OverrideMetadata(typeof(SerialGraph), isEnabledPropertyMetada);
+		UIElement.IsEnabledProperty.OverrideMetadata(typeof(SerialGraph), isEnabledPropertyMetadata);
 
 		// Series start out selected: the overridden default for IsSelected is true.
-		FrameworkPropertyMetadata isSelectedPropertyMetada = new FrameworkPropertyMetadata(true);
-		isSelectedPropertyMetada.PropertyChangedCallback = IsSelectedProperty_Changed;
+		FrameworkPropertyMetadata isSelectedPropertyMetadata = new FrameworkPropertyMetadata(true);
+		isSelectedPropertyMetadata.PropertyChangedCallback = IsSelectedProperty_Changed;
 		// Coercion runs before the changed callback, so when toggling is off the new value
 		// collapses to the current one and IsSelectedProperty_Changed never fires.
-		isSelectedPropertyMetada.CoerceValueCallback = CoerceIsSelected;
+		isSelectedPropertyMetadata.CoerceValueCallback = CoerceIsSelected;
 
-		IsSelectedProperty.OverrideMetadata(typeof(SerialGraph), isSelectedPropertyMetada);
+		IsSelectedProperty.OverrideMetadata(typeof(SerialGraph), isSelectedPropertyMetadata);
 	}
 
 	private static void IsEnabledProperty_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -125,15 +125,15 @@ namespace AlvaTro.Windows.Pie
 
         static Slice()
         {
-            FrameworkPropertyMetadata metadata = new FrameworkPropertyMetadata();
-            metadata.PropertyChangedCallback = IsHighlightedProperty_Changed;
+            FrameworkPropertyMetadata isHighlightedMetadata = new FrameworkPropertyMetadata();
+            isHighlightedMetadata.PropertyChangedCallback = IsHighlightedProperty_Changed;
 
-            DataItem.IsHighlightedProperty.OverrideMetadata(typeof(Slice), metadata);
+            DataItem.IsHighlightedProperty.OverrideMetadata(typeof(Slice), isHighlightedMetadata);
 
-            FrameworkPropertyMetadata metadata2 = new FrameworkPropertyMetadata();
-            metadata2.PropertyChangedCallback = IsSelectedProperty_Changed;
+            FrameworkPropertyMetadata isSelectedMetadata = new FrameworkPropertyMetadata();
+            isSelectedMetadata.PropertyChangedCallback = IsSelectedProperty_Changed;
 
-            DataItem.IsSelectedProperty.OverrideMetadata(typeof(Slice), metadata2);
+            DataItem.IsSelectedProperty.OverrideMetadata(typeof(Slice), isSelectedMetadata);
         }
 
         private static void IsHighlightedProperty_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
