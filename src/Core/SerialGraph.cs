@@ -594,10 +594,9 @@ public abstract class SerialGraph : DataItem
 				DataItems.Clear();
 				foreach(object item in DataItemsSource)
 				{
-					SerialDataItem extendedItem = null;
 					// Every generated point is a line data point, whatever the concrete graph
 					// type.
-					extendedItem = new Windows.Line.LineDataPoint();
+					SerialDataItem extendedItem = new Windows.Line.LineDataPoint();
 
 					extendedItem.Graph = this;
 					// set the datacontext so sub properties of the item might be used if needed.

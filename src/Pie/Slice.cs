@@ -562,9 +562,7 @@ namespace AlvaTro.Windows.Pie
 
         void _sliceVisual_MouseMove(object sender, MouseEventArgs e)
         {
-            PositionBalloon(
-                new Point(e.GetPosition(Chart.ChartCanvas).X,
-                e.GetPosition(Chart.ChartCanvas).Y));
+            PositionBalloon(e.GetPosition(Chart.ChartCanvas));
         }
 
         private Brush _originalFill;
